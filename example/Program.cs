@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 public class Room
 {
-    public const float FrameTime = 1 / 60f;
+    const float FrameTime = 1 / 60f;
     public readonly CamMovement camera = new();
     public readonly Story story = new();
 

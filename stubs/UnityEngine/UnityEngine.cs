@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine, which can't be had here: only the members that the scripts in
-// src/ call, plus Engine.RunFrame and Input.PressKey, through which a host plays the engine's part.
+// src/ call, plus what a host needs to play the engine's part: Engine (the frame and game time),
+// Input.PressKey, Application.quitRequested and GameObject.activeSelf.
 // The maths is handed on to System.Numerics.
 using System;
 using System.Collections;
